@@ -9,7 +9,7 @@ namespace VCNL36758.Proximity.Basic
     {
         public Basic_View()
         {
-            // Loads the XAML layout, which holds only an empty grid.
+            // Loads the XAML layout of the mode, PS_ON and PS_CAL settings.
             InitializeComponent();
         }
     }

@@ -3,7 +3,6 @@ using Microsoft.Extensions.Logging;
 using Xplorer.Demo.Core.Products.Base;
 using CommunityToolkit.Mvvm.Messaging;
 using Xplorer.Demo.Core.Messages;
-using Xplorer.Demo.UI.Messages;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using System.Windows;

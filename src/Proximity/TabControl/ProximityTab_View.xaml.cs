@@ -8,7 +8,7 @@ namespace VCNL36758.Proximity.TabControl
     public partial class ProximityTab_View : UserControl
     {
         /// <summary>
-        /// The code-behind only loads the XAML, and the view declares no content.
+        /// The code-behind only loads the XAML, which declares one button per sub view.
         /// </summary>
         public ProximityTab_View()
         {
