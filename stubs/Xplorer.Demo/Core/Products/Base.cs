@@ -86,7 +86,7 @@ public abstract class SensorBase<TTable>
             .FirstOrDefault(type => type.IsEnum && type.Name == name)
             ?? throw new ArgumentException($"No register field {name}", nameof(methodName));
         var half = field.DeclaringType!;
-        var command = AddressOf(half.DeclaringType!);
+        var command = AddressOf(half.DeclaringType!)!.Value;
         var mask = Enum.GetValues(field).Cast<object>().Aggregate(0, (bits, v) => bits | Convert.ToInt32(v));
         var index = half.Name == "High" ? 1 : 0;
 
@@ -105,7 +105,7 @@ public abstract class SensorBase<TTable>
     protected void WriteRegister16(byte command, byte lsb, byte msb)
     {
         var register = typeof(TTable).GetNestedTypes()
-            .FirstOrDefault(type => type.GetProperty("Address", BindingFlags.Public | BindingFlags.Static) != null && AddressOf(type) == command)
+            .FirstOrDefault(type => AddressOf(type) == command)
             ?? throw new ArgumentException($"No register with command code 0x{command:X2}", nameof(command));
 
         lock (_registerLock)
@@ -119,8 +119,13 @@ public abstract class SensorBase<TTable>
 
     protected static (byte, byte) SplitU16(ushort value) => ((byte)(value & 0xFF), (byte)(value >> 8));
 
-    private static byte AddressOf(Type register) =>
-        Convert.ToByte(register.GetProperty("Address", BindingFlags.Public | BindingFlags.Static)!.GetValue(null));
+    /// <summary>
+    /// The command code of a register class, or null for a nested type that has none.
+    /// </summary>
+    private static byte? AddressOf(Type register) =>
+        register.GetProperty("Address", BindingFlags.Public | BindingFlags.Static)?.GetValue(null) is { } address
+            ? Convert.ToByte(address)
+            : null;
 }
 
 /// <summary>
