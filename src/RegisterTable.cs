@@ -119,7 +119,7 @@ namespace VCNL36758
 
                 public enum PS_SMART_PERS
                 {
-                    PS_SMART_PERS_EN = 0x08,
+                    PS_SMART_PERS_EN = 0x02,
                     PS_SMART_PERS_DIS = 0x00
                 }
 

@@ -97,6 +97,18 @@ public class ProductTests
     }
 
     [Fact]
+    public async Task SmartPersistence_LeavesInterruptModeAlone()
+    {
+        await Control.ManualInitial();
+        var prox = _provider.GetRequiredService<ProxSensor>();
+
+        prox.SET_PS_SMART_PERS(RegisterTable.PS_CONF2.Low.PS_SMART_PERS.PS_SMART_PERS_EN);
+        Assert.Equal(0xBC86, Register(Code.PS_CONF2));
+        prox.SET_PS_SMART_PERS(RegisterTable.PS_CONF2.Low.PS_SMART_PERS.PS_SMART_PERS_DIS);
+        Assert.Equal(0xBC84, Register(Code.PS_CONF2));
+    }
+
+    [Fact]
     public async Task ThresholdsAndCancellation_GoOutLsbFirst_AndSurviveManualInitial()
     {
         var prox = _provider.GetRequiredService<ProxSensor>();

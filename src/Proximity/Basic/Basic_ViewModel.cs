@@ -66,7 +66,7 @@ namespace VCNL36758.Proximity.Basic
         /// becomes "PS_ON_DIS"). A key without a colon is used as the action key unchanged.
         /// </summary>
         [RelayCommand]
-        public override void SettingSelected(object parameter)
+        public override async void SettingSelected(object parameter)
         {
             try{
                 if (parameter?.ToString() is string key)
@@ -125,9 +125,9 @@ namespace VCNL36758.Proximity.Basic
                     }
 
                     // An unknown key throws and is shown by the catch below. The write itself is
-                    // fire-and-forget, so its exceptions do not reach that catch.
+                    // awaited, so its exceptions reach that catch too.
                     if (_actions.TryGetValue(action, out var actionToPerform))
-                        _ = Task.Run(() => actionToPerform());
+                        await Task.Run(() => actionToPerform());
                     else
                         throw new ArgumentException($"Unknown setting key: {action}");
                 }
@@ -188,7 +188,7 @@ namespace VCNL36758.Proximity.Basic
 
         /// <summary>
         /// Disables mode controls at once when readings start. After a stop they are re-enabled
-        /// only after the delay.
+        /// only after the delay, and only if readings have not started again meanwhile.
         /// </summary>
         private async Task WaitForStop()
         {
@@ -199,7 +199,7 @@ namespace VCNL36758.Proximity.Basic
             else
             {
                 await Task.Delay(1400);
-                IsPsModeEnable = true;
+                IsPsModeEnable = !IsReadingTimerEnabled;
             }
         }
     }

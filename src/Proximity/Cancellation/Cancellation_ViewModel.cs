@@ -13,6 +13,7 @@ namespace VCNL36758.Proximity.Cancellation
         private double _cancellationValue = 10;
         [ObservableProperty]
         private bool _IscancellationEnabled = true;
+        private Task _cancellationWrite = Task.CompletedTask;
 
         public Cancellation_ViewModel(ProxSensor prox)
         {
@@ -44,15 +45,15 @@ namespace VCNL36758.Proximity.Cancellation
         }
 
         [RelayCommand]
-        private void EnterCancellation()
+        private async Task EnterCancellation()
         {
             try{
                 // The cast drops the fractional part, so 10.7 is written as 10. The value is fixed
                 // here, before the background task runs.
                 ushort cancelValue = (ushort)CancellationValue;
                 // The register write runs on the thread pool so the UI does not block on the
-                // device.
-                _ = Task.Run(() => _prox?.SET_PS_CANC(cancelValue));
+                // device, after the writes queued before it, so the last value set is the one kept.
+                await (_cancellationWrite = _cancellationWrite.ContinueWith(_ => _prox?.SET_PS_CANC(cancelValue), TaskScheduler.Default));
             }catch(Exception ex)
             {
                 System.Windows.MessageBox.Show("Error setting PS-CANC: "+ex.Message);

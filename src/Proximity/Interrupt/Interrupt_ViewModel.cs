@@ -44,7 +44,7 @@ namespace VCNL36758.Proximity.Interrupt
         private bool _isPers1Selected = true;
 
         [RelayCommand]
-        public override void SettingSelected(object parameter)
+        public override async void SettingSelected(object parameter)
         {
             try
             {
@@ -149,11 +149,11 @@ namespace VCNL36758.Proximity.Interrupt
                             }
                         }
                     }
-                    // The action is fire-and-forget. Exceptions thrown inside it do not reach the
-                    // catch below and are never shown.
+                    // The action runs on the thread pool and is awaited, so its exceptions reach the
+                    // catch below.
                     if (_actions.TryGetValue(actionKey, out var action))
                     {
-                        Task.Run(() => action());
+                        await Task.Run(() => action());
                     }
                     else
                     {
@@ -212,11 +212,13 @@ namespace VCNL36758.Proximity.Interrupt
         [ObservableProperty]
         private double _tHDHCancellationValue = 1000;
 
+        private Task _thresholdWrite = Task.CompletedTask;
+
         /// <summary>
         /// Converts value to Proximity sensor Low threshold and writes by PS-THD command to the PS-THDL register.
         /// </summary>
         [RelayCommand]
-        private void EnterTHDLCancellation()
+        private async Task EnterTHDLCancellation()
         {
             try
             {
@@ -224,9 +226,9 @@ namespace VCNL36758.Proximity.Interrupt
                 // 0..65535, since C# leaves the result unspecified outside that range.
                 ushort lowValue = (ushort)THDLCancellationValue;
                 ushort highValue = (ushort)THDHCancellationValue;
-                // The register write is queued and not awaited, so the graph message can go out
-                // before the write completes.
-                Task.Run(() => _prox!.SET_PS_THDL(lowValue));
+                // The register write is queued after the threshold writes before it, so the last
+                // value set is the one kept. The graph message goes out once the write completes.
+                await (_thresholdWrite = _thresholdWrite.ContinueWith(_ => _prox!.SET_PS_THDL(lowValue), TaskScheduler.Default));
                 // Send message to update graph cancellation levels
                 _messenger.Send(new ThresholdChangedMessage(lowValue, highValue));
             }
@@ -240,14 +242,14 @@ namespace VCNL36758.Proximity.Interrupt
         /// Converts value to Proximity sensor High threshold and writes by PS-THD command to the PS-THDH register.
         /// </summary>
         [RelayCommand]
-        private void EnterTHDHCancellation()
+        private async Task EnterTHDHCancellation()
         {
             try
             {
                 ushort lowValue = (ushort)THDLCancellationValue;
                 ushort highValue = (ushort)THDHCancellationValue;
-                // The write is queued without waiting, and its exceptions are not caught here.
-                Task.Run(() => _prox!.SET_PS_THDH(highValue));
+                // The write is queued as in EnterTHDLCancellation, and its exceptions are caught here.
+                await (_thresholdWrite = _thresholdWrite.ContinueWith(_ => _prox!.SET_PS_THDH(highValue), TaskScheduler.Default));
                 // Send message to update graph cancellation levels
                 _messenger.Send(new ThresholdChangedMessage(lowValue, highValue));
             }

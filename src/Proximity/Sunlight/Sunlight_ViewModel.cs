@@ -42,7 +42,7 @@ public partial class Sunlight_ViewModel : ViewModelBase
         _actions.Clear();
         if (_prox == null) return;
 
-        _actions["PS_SC_EN"] = () => _prox.SET_PS_SC_EN(RegisterTable.PS_CONF3.High.PS_SC_EN.PS_SC_EN_EN);
+        _actions["PS_SC_EN"] = () => { _prox.SET_PS_SC_EN(RegisterTable.PS_CONF3.High.PS_SC_EN.PS_SC_EN_EN); _prox.SET_PS_SC_LEVEL(RegisterTable.PS_CONF3.High.PS_SC_LEVEL.PS_SC_LEVEL1); };
         _actions["PS_SC_DIS"] = () => _prox.SET_PS_SC_EN(RegisterTable.PS_CONF3.High.PS_SC_EN.PS_SC_EN_DIS);
         _actions["LEVEL1"] = () => _prox.SET_PS_SC_LEVEL(RegisterTable.PS_CONF3.High.PS_SC_LEVEL.PS_SC_LEVEL1);
         _actions["LEVEL2"] = () => _prox.SET_PS_SC_LEVEL(RegisterTable.PS_CONF3.High.PS_SC_LEVEL.PS_SC_LEVEL2);
@@ -51,7 +51,7 @@ public partial class Sunlight_ViewModel : ViewModelBase
     }
 
     [RelayCommand]
-    public override void SettingSelected(object parameter)
+    public override async void SettingSelected(object parameter)
     {
         try
         {
@@ -69,8 +69,8 @@ public partial class Sunlight_ViewModel : ViewModelBase
                         string state = parts[1];
                         if (setting == "PS_SC" && state == "ON")
                         {
-                            // Only the UI flag moves back to level 1. No LEVEL action is queued
-                            // for the sensor.
+                            // The UI flag moves back to level 1, which the PS_SC_EN action
+                            // writes to the sensor with the enable.
                             IsLevel1Selected = true;
                         }
                         else if (setting == "PS_SC" && state == "OFF")
@@ -89,9 +89,9 @@ public partial class Sunlight_ViewModel : ViewModelBase
                 }
                 if (_actions.TryGetValue(actKey, out var action))
                 {
-                    // The sensor write runs on the thread pool so the UI thread does not block. An
-                    // exception thrown inside the action does not reach the catch below.
-                    Task.Run(() => action());
+                    // The sensor write runs on the thread pool so the UI thread does not block. It
+                    // is awaited, so an exception thrown inside the action reaches the catch below.
+                    await Task.Run(() => action());
                 }
                 else
                 {

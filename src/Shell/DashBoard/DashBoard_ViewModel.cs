@@ -128,16 +128,24 @@ namespace VCNL36758.Shell.DashBoard
         }
 
         /// <summary>
-        /// Losing the connection while reading also stops reading and restores the Start button.
+        /// Losing the connection while reading also stops reading and restores the Start button; a
+        /// failed stop is shown.
         /// </summary>
-        public void Receive(DeviceConnectionChanged message)
+        public async void Receive(DeviceConnectionChanged message)
         {
             if (!message.IsConnected)
             {
                 _isBridgeConnection = false;
                 if (IsReadingData)
                 {
-                    StopReadingSensor();
+                    try
+                    {
+                        await StopReadingSensor();
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show($"Error: {ex.Message}", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                    }
                 }
             }
             else if (message.IsConnected)
@@ -195,6 +203,8 @@ namespace VCNL36758.Shell.DashBoard
             }
             catch (Exception ex)
             {
+                // A failed start leaves reading off, so the next click starts again.
+                IsReadingData = false;
                 MessageBox.Show(
                     $"Error: {ex.Message}",
                     "Error",
@@ -205,27 +215,32 @@ namespace VCNL36758.Shell.DashBoard
 
         /// <summary>
         /// The button and clear controls are disabled for the whole stop sequence so they cannot be
-        /// clicked again mid-stop. They are re-enabled only after the delay.
+        /// clicked again mid-stop. They are re-enabled after the delay, or when the stop fails.
         /// </summary>
         private async Task StopReadingSensor()
         {
             IsButtonEnable = false;
             IsClearEnable = false;
             IsReadingData = false;
-            await _proximityDataService.StopAsync();  
-            await Task.Delay(300); // Wait for a short period to ensure the sensor has stopped
-
-            // After the awaits the code may no longer be on the UI thread, so the button state is
-            // set through the dispatcher.
-            Application.Current.Dispatcher.Invoke(() =>
+            try
             {
-                ButtonStatus = "Start";
-                ButtonColor = new SolidColorBrush(
-                    (Color)ColorConverter.ConvertFromString("#FF4CAF50"));
-            });
+                await _proximityDataService.StopAsync();  
+                await Task.Delay(300); // Wait for a short period to ensure the sensor has stopped
 
-            IsButtonEnable = true;
-            IsClearEnable = true;
+                // After the awaits the code may no longer be on the UI thread, so the button state is
+                // set through the dispatcher.
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    ButtonStatus = "Start";
+                    ButtonColor = new SolidColorBrush(
+                        (Color)ColorConverter.ConvertFromString("#FF4CAF50"));
+                });
+            }
+            finally
+            {
+                IsButtonEnable = true;
+                IsClearEnable = true;
+            }
         }
 
         /// <summary>
@@ -241,15 +256,18 @@ namespace VCNL36758.Shell.DashBoard
         }
 
         [RelayCommand]
-        private void ReadINT()
+        private async Task ReadINT()
         {
             // The flags are not returned here. They arrive through SensorInterruptStream and reach
-            // UpdateInterruptStatus.
-            _ = Task.Run(() =>
+            // UpdateInterruptStatus. A failed read is shown.
+            try
             {
-                _proximityDataService.ReadInterruptAsync();
-            });
-
+                await Task.Run(() => _proximityDataService.ReadInterruptAsync());
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show($"Error: {ex.Message}", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         /// <summary>
