@@ -36,8 +36,7 @@ namespace VCNL36758.Proximity
         }
         public void SET_DEFAULT()
         {
-            // This writes a fixed raw value instead of an enum member.
-            WriteRegister(0x02, nameof(SET_DEFAULT));
+            WriteRegister((byte)RegisterTable.PS_CONF1.High.DEFAULT.DEFAULT, nameof(SET_DEFAULT));
         }
         public void SET_PS_PERIOD(RegisterTable.PS_CONF2.Low.PS_PERIOD ps_period)
         {
@@ -83,8 +82,7 @@ namespace VCNL36758.Proximity
 
         public void SET_PS_TRIG()
         {
-            // This writes a fixed raw value. There is no enum for the trigger.
-            WriteRegister(0x20, nameof(SET_PS_TRIG));
+            WriteRegister((byte)RegisterTable.PS_CONF3.Low.PS_TRIG.PS_TRIG_EN, nameof(SET_PS_TRIG));
         }
 
         public void SET_PS_OFFSET(RegisterTable.PS_CONF3.Low.PS_OFFSET offset)
