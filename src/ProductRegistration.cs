@@ -15,8 +15,6 @@ using VCNL36758.Proximity.Cancellation;
 using Xplorer.Demo.Core.Usb.Abstractions;
 using Xplorer.Demo.Core.Services.Configuration;
 using Xplorer.Demo.UI.Charting;
-using VCNL36758Device = VCNL36758.VCNL36758Device;
-using Initialization = VCNL36758.Initialization;
 
 namespace VCNL36758
 {
@@ -49,11 +47,9 @@ namespace VCNL36758
             {
                 var usbLibrary = provider.GetRequiredService<IUsbLibrary>();
                 var configService = provider.GetRequiredService<IGenericConfigurationService<RegisterTable>>();
-                // A factory is needed because the constructor takes the plain number 96, which the
+                // A factory is needed because the constructor takes the slave address 0x60, which the
                 // container cannot supply.
-                var driver = new ProxSensor(usbLibrary, configService, 96);
-
-                return driver;
+                return new ProxSensor(usbLibrary, configService, 0x60);
             });
 
 
