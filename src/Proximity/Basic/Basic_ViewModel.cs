@@ -74,39 +74,39 @@ namespace VCNL36758.Proximity.Basic
                     string action = key;
                     if(key.Contains(":"))
                     {
-                        var k = key.Split(':');
-                        if(k.Length == 2)
+                        var parts = key.Split(':');
+                        if(parts.Length == 2)
                         {
-                            var Mode = k[0];
-                            var Action = k[1];
+                            var mode = parts[0];
+                            var state = parts[1];
 
                             // Turning off a measurement mode is refused. Its flag is set back to
                             // true and nothing is written, so a mode is left only by selecting
                             // another one.
-                            if(Action == "OFF")
+                            if(state == "OFF")
                             {
-                                if(Mode == "PS_AUTO" || Mode == "PS_AF_SINGLE" || Mode == "PS_AF_CONT")
+                                if(mode == "PS_AUTO" || mode == "PS_AF_SINGLE" || mode == "PS_AF_CONT")
                                 {
                                     {
-                                        if(Mode == "PS_AUTO")
+                                        if(mode == "PS_AUTO")
                                             IsAutoModeSelected = true;
-                                        else if(Mode == "PS_AF_SINGLE")
+                                        else if(mode == "PS_AF_SINGLE")
                                             IsAFSingleModeSelected = true;
-                                        else if(Mode == "PS_AF_CONT")
+                                        else if(mode == "PS_AF_CONT")
                                             IsAFContModeSelected = true;
                                         return;
                                     }
                                 }
                             }
 
-                            action = Action == "ON" ? $"{Mode}_EN" : $"{Mode}_DIS";
-                            if( Mode=="PS_AUTO" && Action == "ON")
+                            action = state == "ON" ? $"{mode}_EN" : $"{mode}_DIS";
+                            if( mode=="PS_AUTO" && state == "ON")
                             {
                                 IsAutoModeSelected = true;
                                 IsAFSingleModeSelected = false;
                                 IsAFContModeSelected = false;
                             }
-                            else if(Mode=="PS_AF_SINGLE" && Action == "ON")
+                            else if(mode=="PS_AF_SINGLE" && state == "ON")
                             {
                                 IsAutoModeSelected = false;
                                 IsAFSingleModeSelected = true;
@@ -115,7 +115,7 @@ namespace VCNL36758.Proximity.Basic
                                 // only after the user closes it.
                                 System.Windows.MessageBox.Show("Please initialize sensor manually.","Information",MessageBoxButton.OK,MessageBoxImage.Information);
                             }
-                            else if(Mode == "PS_AF_CONT" && Action == "ON")
+                            else if(mode == "PS_AF_CONT" && state == "ON")
                             {
                                 IsAutoModeSelected = false;
                                 IsAFSingleModeSelected = false;
